@@ -1,0 +1,68 @@
+using System.Drawing;
+
+using ImageProcessing;
+using BarcodeParser;
+
+namespace BarcodeGenerator
+{
+    class Generator
+    {
+        public static Bitmap GenerateBarcode(string str, float scale) {
+            LockedBitmap renderTarget = new LockedBitmap(new Bitmap(14, 14));
+            Barcode barcodeData = new Barcode(str);
+            LockedBitmap barcode = new LockedBitmap(barcodeData.GetBitmap());
+            renderTarget.LockBitmap();
+            barcode.LockBitmap();
+            // loop over the rows in the final image
+            for (int y = 0; y < renderTarget.Bitmap.Height; y++) {
+                // loop over the columns as well
+                for (int x = 0; x < renderTarget.Bitmap.Width; x++) {
+                    // The 14x14 frame takes a 1-pixel black ring and a 1-pixel white ring, leaving
+                    // 10x10 for the pattern.
+                    if (x == 0 || x == renderTarget.Bitmap.Width - 1 || y == 0 || y == renderTarget.Bitmap.Height - 1) {
+                                      renderTarget.SetPixel(x, y, ImageProcessing.ImageProcessing.RGB2UInt(0, 0, 0));
+                    } else if (x == 1 || x == renderTarget.Bitmap.Width - 2 || y == 1 || y == renderTarget.Bitmap.Height - 2) 
+                    {
+                                      renderTarget.SetPixel(x, y, ImageProcessing.ImageProcessing.RGB2UInt(255, 255, 255));
+                    } else {
+                        // Offset by 2 for the two rings, so the pattern is read at 0..9 on both
+                        // axes.
+                        renderTarget.SetPixel(x, y, barcode.GetPixel(x - 2, y - 2));
+                    }
+                }
+            }
+            renderTarget.UnlockBitmap();
+            barcode.UnlockBitmap();
+            return MakeBigger(renderTarget, scale);
+        }
+
+        // this should handle scales that aren't ints despite the name
+        public static Bitmap MakeBigger(LockedBitmap bmp, float bigness) {
+            Size size = bmp.Bitmap.Size;
+            var newSize = size;
+            // Truncation rounds the output size down, e.g. 14 * 2.5 = 35 exactly, but 14 * 1.3 =
+            // 18.2 gives 18.
+            newSize.Width = (int)(newSize.Width * bigness);
+            newSize.Height = (int)(newSize.Height * bigness);
+            LockedBitmap lrgbitmap = new LockedBitmap(new Bitmap(newSize.Width, newSize.Height));
+            lrgbitmap.LockBitmap();
+            bmp.LockBitmap();
+            for (int x = 0; x < size.Width; ++x) {
+                for (int y = 0; y < size.Height; ++y) {
+                    for (int xx = 0; xx < bigness; xx++) {
+                        for (int yy = 0; yy < bigness; yy++) {
+                            // Each source pixel covers ceil(bigness) offsets per axis, so for a
+                            // non-integer scale neighbouring blocks overlap and later x or y
+                            // overwrite the shared columns and rows, e.g. bigness 2.5 puts x=1 at
+                            // 2.5..5.5, truncated to 2..5.
+                            lrgbitmap.SetPixel((int)((x*bigness)+xx), (int)((y*bigness)+yy), bmp.GetPixel(x, y));                            
+                        }
+                    }
+                }
+            }
+            lrgbitmap.UnlockBitmap();
+            bmp.UnlockBitmap();
+            return lrgbitmap.Bitmap;
+        }
+    }
+}
