@@ -33,36 +33,7 @@ namespace BarcodeGenerator
             }
             renderTarget.UnlockBitmap();
             barcode.UnlockBitmap();
-            return MakeBigger(renderTarget, scale);
-        }
-
-        // this should handle scales that aren't ints despite the name
-        public static Bitmap MakeBigger(LockedBitmap bmp, float bigness) {
-            Size size = bmp.Bitmap.Size;
-            var newSize = size;
-            // Truncation rounds the output size down, e.g. 14 * 2.5 = 35 exactly, but 14 * 1.3 =
-            // 18.2 gives 18.
-            newSize.Width = (int)(newSize.Width * bigness);
-            newSize.Height = (int)(newSize.Height * bigness);
-            LockedBitmap lrgbitmap = new LockedBitmap(new Bitmap(newSize.Width, newSize.Height));
-            lrgbitmap.LockBitmap();
-            bmp.LockBitmap();
-            for (int x = 0; x < size.Width; ++x) {
-                for (int y = 0; y < size.Height; ++y) {
-                    for (int xx = 0; xx < bigness; xx++) {
-                        for (int yy = 0; yy < bigness; yy++) {
-                            // Each source pixel covers ceil(bigness) offsets per axis, so for a
-                            // non-integer scale neighbouring blocks overlap and later x or y
-                            // overwrite the shared columns and rows, e.g. bigness 2.5 puts x=1 at
-                            // 2.5..5.5, truncated to 2..5.
-                            lrgbitmap.SetPixel((int)((x*bigness)+xx), (int)((y*bigness)+yy), bmp.GetPixel(x, y));                            
-                        }
-                    }
-                }
-            }
-            lrgbitmap.UnlockBitmap();
-            bmp.UnlockBitmap();
-            return lrgbitmap.Bitmap;
+            return ImageProcessing.ImageProcessing.MakeBigger(renderTarget, scale);
         }
     }
 }
