@@ -231,9 +231,7 @@ namespace cs370FinalProject
                 }
                 lb2.UnlockBitmap();
 
-                // FourCorners always has length 4, so this check does not fire when fewer regions
-                // are found.
-                if (Corners.Length != 4)
+                if (CornerRegionList.Count < 4)
                 {
                     string message =
                         CornerRegionList.Count + " corners found, 4 expected";
@@ -293,9 +291,10 @@ namespace cs370FinalProject
                     step = 0;
                     MedianFilter mFilter = new MedianFilter(lb.Bitmap);
                     ConvolutionOperator co = new ConvolutionOperator(mFilter, mFilter.GenerateMask(new Size(3, 3)), false);
-                    // Filters lb.Bitmap in place, so the later steps read the smoothed image, and
-                    // running this again smooths it again.
+                    // The filter writes into its own copy, which then replaces lb.Bitmap, so the
+                    // later steps read the smoothed image, and running this again smooths it again.
                     co.Convolve(lb.Bitmap);
+                    lb.Bitmap = mFilter.Bitmap;
                     return new LockedBitmap(mFilter.Bitmap);
                 }
                 else

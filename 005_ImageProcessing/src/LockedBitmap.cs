@@ -356,7 +356,7 @@ namespace ImageProcessing
                 UnlockUponCompletion = false;
 
             //Graysclae black and white bitmap array
-            float fAvg = 0;
+            double fAvg = 0;
             // Each term is divided by the pixel count, so the running sum stays equal to the mean
             // and never grows to the raw total.
             for (int i= 0; i < rgbData.Length; i+=3)
@@ -379,7 +379,7 @@ namespace ImageProcessing
                 this.UnlockBitmap();
 
             // The mean is returned so callers can reuse the threshold that was applied.
-            return fAvg;
+            return (float)fAvg;
         }
 
         /// <summary>

@@ -26,6 +26,7 @@ namespace BarcodeParser
 
         /// <summary>
         /// Reads a 10x10 grid as GeometricalGrid.Bitmap gives it: 0 is black, anything else white.
+        /// A grid without the orientation marks is refused.
         /// </summary>
         public Barcode(Bitmap grid)
         {
@@ -37,9 +38,14 @@ namespace BarcodeParser
             {
                 for (int x = 0; x < Size; x++)
                 {
+                    bool black = lb.GetPixel(x, y) == 0;
                     if (IsCorner(x, y))
+                    {
+                        if (black != IsBlackMark(x, y))
+                            throw new ArgumentException("The grid's corner cells are not a barcode's orientation marks.");
                         continue;
-                    value = (value << 1) | (lb.GetPixel(x, y) == 0 ? 1 : 0);
+                    }
+                    value = (value << 1) | (black ? 1 : 0);
                     if (++bits % 8 == 0)
                     {
                         // All-white characters are the cells left over after the text.
@@ -58,6 +64,11 @@ namespace BarcodeParser
             return (x == 0 || x == Size - 1) && (y == 0 || y == Size - 1);
         }
 
+        private static bool IsBlackMark(int x, int y)
+        {
+            return !(x == Size - 1 && y == 0);
+        }
+
         /// <summary>
         /// The pattern as a 10x10 bitmap, black cells 0 and white cells 0xFFFFFF.
         /// </summary>
@@ -72,7 +83,7 @@ namespace BarcodeParser
                 {
                     bool black;
                     if (IsCorner(x, y))
-                        black = !(x == Size - 1 && y == 0);
+                        black = IsBlackMark(x, y);
                     else
                     {
                         int c = bit / 8;
