@@ -25,7 +25,7 @@ namespace ImageProcessing
 
         public void Convolve(ConvolutionMask result, Point pos)
         {
-            float val = 0;
+            double val = 0;
             foreach (float pix in result.Mask)
             {
                 float temp = (float)pix;
