@@ -52,19 +52,10 @@ static class Example
 
         // Morphological filters with a 3x3 cross.
         StructuringElement cross = new StructuringElement(3, 3, new bool[] { false, true, false, true, true, true, false, true, false });
-        string[] names = { "dilate", "erode", "open", "close" };
-        LockedBitmap opened = null;
-        foreach (string name in names)
-        {
-            MorphologicalFiltering filter = new MorphologicalFiltering(cross, Copy(bw.Bitmap));
-            if (name == "dilate") filter.Dilate();
-            if (name == "erode") filter.Erode();
-            if (name == "open") filter.Open();
-            if (name == "close") filter.Close();
-            Save(name, filter.Bitmap.Bitmap);
-            if (name == "open")
-                opened = filter.Bitmap;
-        }
+        Morph(cross, bw.Bitmap, "dilate", f => f.Dilate());
+        Morph(cross, bw.Bitmap, "erode", f => f.Erode());
+        LockedBitmap opened = Morph(cross, bw.Bitmap, "open", f => f.Open());
+        Morph(cross, bw.Bitmap, "close", f => f.Close());
         Save("xor_black_and_white_with_open", (bw ^ opened).Bitmap);
 
         // Euler number, perimeter and corners of the dark parts, white on black once inverted.
@@ -95,6 +86,14 @@ static class Example
     static LockedBitmap Copy(Bitmap bmp)
     {
         return new LockedBitmap(new Bitmap(bmp));
+    }
+
+    static LockedBitmap Morph(StructuringElement element, Bitmap bmp, string name, Action<MorphologicalFiltering> run)
+    {
+        MorphologicalFiltering filter = new MorphologicalFiltering(element, Copy(bmp));
+        run(filter);
+        Save(name, filter.Bitmap.Bitmap);
+        return filter.Bitmap;
     }
 
     static void Save(string name, Bitmap bmp)
