@@ -23,7 +23,7 @@ static class Example
         Directory.CreateDirectory(outdir);
         pTimer timer = new pTimer();
         timer.Start();
-        Bitmap picture = new Bitmap(args[0]);
+        Bitmap picture = new Bitmap(Image.FromFile(args[0]));
 
         // LockedBitmap conversions, each on its own copy.
         LockedBitmap gray = Copy(picture);

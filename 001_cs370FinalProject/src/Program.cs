@@ -17,7 +17,7 @@ namespace cs370FinalProject
             }
             string outdir = (args.Length > 1) ? args[1] : ".";
             Directory.CreateDirectory(outdir);
-            DriverClass.ResetDriver(new Bitmap(args[0]));
+            DriverClass.ResetDriver(new Bitmap(Image.FromFile(args[0])));
             try
             {
                 Save(outdir, "1_median", DriverClass.ApplyMedianFilter());

@@ -210,7 +210,7 @@ namespace GeometricalGridTestDriver {
 		}
 
 		private void openFileDialog1_FileOk(object sender, CancelEventArgs e) {
-			myBitmap = new Bitmap(openFileDialog1.FileName);
+			myBitmap = new Bitmap(Image.FromFile(openFileDialog1.FileName));
 			// Width and height are clamped to the drawing panel independently, so an oversized
 			// image may lose its aspect ratio.
 			if(myBitmap.Width > globalSplitContainer.Panel2.Width)
