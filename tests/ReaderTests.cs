@@ -37,6 +37,35 @@ public class ReaderTests
     }
 
     [Fact]
+    public void PhotoWithoutSquareOrFourCornersStopsBeforeTheGrid()
+    {
+        Bitmap white = new Bitmap(300, 300, PixelFormat.Format24bppRgb);
+        using (Graphics g = Graphics.FromImage(white))
+            g.Clear(Color.White);
+        DriverClass.ResetDriver(white);
+        DriverClass.ApplyMedianFilter();
+        DriverClass.RunRegionImage();
+        Assert.Null(DriverClass.GetSquare());
+        Assert.Null(DriverClass.CornerDetection());
+
+        // A triangular ring passes as the square but gives three corners.
+        Bitmap photo = new Bitmap(300, 300, PixelFormat.Format24bppRgb);
+        using (Graphics g = Graphics.FromImage(photo))
+        {
+            g.Clear(Color.White);
+            g.FillPolygon(Brushes.Black, new[] { new Point(150, 30), new Point(270, 250), new Point(30, 250) });
+            g.FillPolygon(Brushes.White, new[] { new Point(150, 80), new Point(225, 220), new Point(75, 220) });
+        }
+        DriverClass.ResetDriver(photo);
+        DriverClass.ApplyMedianFilter();
+        DriverClass.RunRegionImage();
+        Assert.NotNull(DriverClass.GetSquare());
+        DriverClass.CornerDetection();
+        Exception e = Assert.Throws<Exception>(() => DriverClass.CornerLocator());
+        Assert.StartsWith("3 corners found", e.Message);
+    }
+
+    [Fact]
     public void GridWithoutOrientationMarksIsNoBarcode()
     {
         Bitmap grid = new Barcode("HI").GetBitmap();

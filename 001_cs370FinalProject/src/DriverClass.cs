@@ -62,13 +62,12 @@ namespace cs370FinalProject
         /// <summary>
         /// Picks the region with Euler number 0 whose area-to-squared-perimeter value and
         /// vertical-to-horizontal depth ratio lie closest to (0.019, 1). Returns null when no
-        /// region qualifies, and the later steps then fail on SquareRegion.
+        /// region qualifies, and the stage then stays at 1, so the later steps return null too.
         /// </summary>
         public static LockedBitmap GetSquare()
         {
             if (step >= 1)
             {
-                step = (step < 2) ? 2 : step;
                 float[] area1 = new float[RegionList.Count];
                 float[] p1 = new float[RegionList.Count];
                 float px = (float).0190;
@@ -93,10 +92,7 @@ namespace cs370FinalProject
                     if (euler == 0)
                     {
                         float dist = (float)Math.Sqrt(Math.Pow(extent - px, 2) + Math.Pow(ratio - py, 2));
-                        // A candidate must be closer to the target and also deeper than every
-                        // region accepted before it, so the result depends on the order of
-                        // RegionList.
-                        if (dist < MinDist && maxVertDepth > CurrMaxDin)
+                        if (dist < MinDist)
                         {
                             CurrMaxDin = maxVertDepth;
                             MinDist = dist;
@@ -105,6 +101,8 @@ namespace cs370FinalProject
                     }
                 }
                 SquareRegion = SqReg1;
+                if (SqReg1 != null)
+                    step = (step < 2) ? 2 : step;
                 return SqReg1;
             }
             else
