@@ -26,14 +26,18 @@ public class ReaderTests
     [Fact]
     public void ReadsTextOfTurnedBarcodeFromPhoto()
     {
-        DriverClass.ResetDriver(Photo("Barcode 2026", 5));
-        DriverClass.ApplyMedianFilter();
-        DriverClass.RunRegionImage();
-        Assert.NotNull(DriverClass.GetSquare());
-        DriverClass.CornerDetection();
-        DriverClass.CornerLocator();
-        DriverClass.FindBarcode();
-        Assert.Equal("Barcode 2026", DriverClass.GetBarcodeInfo());
+        // Turned upside down, AutoCorrect has to bring the white corner mark round.
+        foreach (float angle in new[] { 5f, 185f })
+        {
+            DriverClass.ResetDriver(Photo("Barcode 2026", angle));
+            DriverClass.ApplyMedianFilter();
+            DriverClass.RunRegionImage();
+            Assert.NotNull(DriverClass.GetSquare());
+            DriverClass.CornerDetection();
+            DriverClass.CornerLocator();
+            DriverClass.FindBarcode();
+            Assert.Equal("Barcode 2026", DriverClass.GetBarcodeInfo());
+        }
     }
 
     [Fact]

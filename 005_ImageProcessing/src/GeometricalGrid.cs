@@ -132,7 +132,7 @@ namespace ImageProcessing
         }
 
         /// <summary>
-        /// Rotates the corner order so the first dark corner found in the grid ends up at index 0,
+        /// Rotates the corner order so a white corner cell of the grid ends up at column 9, row 0,
         /// then drops the cached grid so the next read resamples.
         /// </summary>
         public void AutoCorrect()
@@ -144,7 +144,7 @@ namespace ImageProcessing
 
             _processed.LockBitmap();
 
-            // Nothing is rotated when the grid cell at column 9, row 0 is already zero.
+            // Nothing is rotated when the grid cell at column 9, row 0 is already non-zero.
             if (_processed.GetPixel(9, 0) == 0)
             {
                 int return4x0 = 0;

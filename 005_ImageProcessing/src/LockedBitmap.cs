@@ -152,14 +152,14 @@ namespace ImageProcessing
             if (this.Locked == true)
                 return null;
 
-            //lock the shit out of that bitmap
-            this.Locked = true;
-
             //lock all hell and lock some bits while your at it!
             bdMyBitmapData = this.bmpMySourceImage.LockBits(
                 new Rectangle(0, 0, this.bmpMySourceImage.Width, this.bmpMySourceImage.Height), 
                 ImageLockMode.ReadWrite, 
                 PixelFormat.Format24bppRgb);
+
+            //lock the shit out of that bitmap
+            this.Locked = true;
 
             //size of the rgb array is width*height*3
             int size = this.bmpMySourceImage.Width * this.bmpMySourceImage.Height * 3;

@@ -69,6 +69,7 @@ namespace ImageProcessing
             set
             {
                 this._bitmap.UnlockBitmap();
+                this._bitmap.Bitmap.Dispose();
                 this._bitmap = new LockedBitmap(new Bitmap(value));
                 this._bitmap.LockBitmap();
             }
