@@ -33,9 +33,16 @@ public class GridWindowTests
     {
         string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "grid-window-test.png");
         Generator.GenerateBarcode("HELLO", 20).Save(path);
+        string notImage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "grid-window-test.txt");
+        System.IO.File.WriteAllText(notImage, "no picture");
         Form1 form = new Form1();
         form.Show();
-        ((OpenFileDialog)Field(form, "openFileDialog1")).FileName = path;
+        OpenFileDialog dialog = (OpenFileDialog)Field(form, "openFileDialog1");
+        dialog.FileName = notImage;
+        CancelEventArgs refused = new CancelEventArgs();
+        Handle(form, "openFileDialog1_FileOk", refused);
+        Assert.True(refused.Cancel);
+        dialog.FileName = path;
         Handle(form, "openFileDialog1_FileOk", new CancelEventArgs());
 
         // Corners start at (20,0), (20,20), (0,20), (0,0); move them onto the frame's corners.

@@ -196,7 +196,10 @@ namespace GeometricalGridTestDriver {
 			if(myBitmap != null) {
 				// The enlarged preview is rebuilt only after a picture is loaded, once the drag
 				// ends.
+				Image oldPreview = pictureBox1.Image;
 				pictureBox1.Image = ImageProcessing.ImageProcessing.MakeBigger(new ImageProcessing.LockedBitmap(geoGrid.Grid.Bitmap),14);
+				if(oldPreview != null)
+					oldPreview.Dispose();
 			}
 		}
 		
@@ -210,7 +213,15 @@ namespace GeometricalGridTestDriver {
 		}
 
 		private void openFileDialog1_FileOk(object sender, CancelEventArgs e) {
-			myBitmap = new Bitmap(Image.FromFile(openFileDialog1.FileName));
+			// A file that is no image is refused and the dialog stays open.
+			try {
+				using(Image image = Image.FromFile(openFileDialog1.FileName))
+					myBitmap = new Bitmap(image);
+			} catch(OutOfMemoryException ex) {
+				Console.WriteLine(ex.Message);
+				e.Cancel = true;
+				return;
+			}
 			// Width and height are clamped to the drawing panel independently, so an oversized
 			// image may lose its aspect ratio.
 			if(myBitmap.Width > globalSplitContainer.Panel2.Width)
@@ -218,11 +229,9 @@ namespace GeometricalGridTestDriver {
 			if(myBitmap.Height > globalSplitContainer.Panel2.Height)
 				myBitmap = new Bitmap(myBitmap,new Size(myBitmap.Width,globalSplitContainer.Panel2.Height));
             geoGrid.Grid.Bitmap = myBitmap;
-			// This render runs before myTexture is rebuilt, so it still shows the previous texture
-			// or none; the new picture appears from the next render.
-			Render();
 			pictureBox1.Image = geoGrid.Grid.Bitmap;
 			myTexture = Texture.FromBitmap(myDevice, myBitmap, Usage.None, Pool.Managed);
+			Render();
 		}
 		
         private void OpenButton_Click(System.Object sender, System.EventArgs e) {
@@ -242,9 +251,10 @@ namespace GeometricalGridTestDriver {
 		}
 
         private void DeviceReset(object sender, System.EventArgs e) {
+            mySprite.Dispose();
+            myFont.Dispose();
             mySprite = new Sprite(myDevice);
-            // After a reset the font is rebuilt at size 14, not the size 10 used at start-up.
-            myFont = new Font(myDevice, new System.Drawing.Font("Arial", 14));
+            myFont = new Font(myDevice, new System.Drawing.Font("Arial", 10));
             Render();
         }
 

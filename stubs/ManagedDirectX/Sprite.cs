@@ -46,6 +46,10 @@ namespace Microsoft.DirectX.Direct3D
             destinationRectangle.Offset(position);
             _device.Graphics.DrawImage(srcTexture.Bitmap, destinationRectangle, srcRectangle, GraphicsUnit.Pixel);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     public class Font
@@ -63,6 +67,11 @@ namespace Microsoft.DirectX.Direct3D
         {
             using (Brush brush = new SolidBrush(color))
                 _device.Graphics.DrawString(text, _font, brush, pos);
+        }
+
+        public void Dispose()
+        {
+            _font.Dispose();
         }
     }
 }
