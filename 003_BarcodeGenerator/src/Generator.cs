@@ -33,7 +33,10 @@ namespace BarcodeGenerator
             }
             renderTarget.UnlockBitmap();
             barcode.UnlockBitmap();
-            return ImageProcessing.ImageProcessing.MakeBigger(renderTarget, scale);
+            Bitmap bigger = ImageProcessing.ImageProcessing.MakeBigger(renderTarget, scale);
+            renderTarget.Bitmap.Dispose();
+            barcode.Bitmap.Dispose();
+            return bigger;
         }
     }
 }
