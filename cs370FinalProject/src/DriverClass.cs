@@ -19,7 +19,7 @@ namespace cs370FinalProject
         /// stage was reached and never lowers this value.
         /// </summary>
         private static int step = -1;
-        private static System.Drawing.PointF[] COM;
+        private static PointF[] COM;
 
         private static LockedBitmap lb;
         private static int[] RegionMap;
@@ -48,7 +48,6 @@ namespace cs370FinalProject
                 step = (step < 1) ? 1 : step;
                 RegionMap = new int[1];
                 RegionList = new List<int>();
-                RegionList = new List<int>();
                 LockedBitmap lb2 = new LockedBitmap(new Bitmap(lb.Bitmap.Width, lb.Bitmap.Height, PixelFormat.Format24bppRgb));
                 // Fills RegionMap and RegionList through ref and returns one point per region, in
                 // RegionList order, which is stored in COM.
@@ -70,18 +69,17 @@ namespace cs370FinalProject
             {
                 float[] area1 = new float[RegionList.Count];
                 float[] p1 = new float[RegionList.Count];
-                float px = (float).0190;
+                float px = .0190f;
                 float py =1f;
-                float CurrMaxDin = -100000f;
-                float MinDist = (float)1e11;
+                float MinDist = 1e11f;
                 LockedBitmap SqReg1 = null;
                 for (int i = 0; i < RegionList.Count; i++)
                 {
-                    Bitmap sqLB = ImageProcessing.ImageProcessing.RegionToBitmap(lb.Bitmap.Size, RegionMap, RegionList[i]);
-                    EulerNumber tad = new EulerNumber(sqLB);
+                    Bitmap region = ImageProcessing.ImageProcessing.RegionToBitmap(lb.Bitmap.Size, RegionMap, RegionList[i]);
+                    EulerNumber eulerNumber = new EulerNumber(region);
                     area1[i] = ImageProcessing.ImageProcessing.FindRegionArea(RegionMap, RegionList[i]);
-                    p1[i] = tad.Perimeter;
-                    float euler = tad.Euler;
+                    p1[i] = eulerNumber.Perimeter;
+                    float euler = eulerNumber.Euler;
                     // For an ideal square of side s, s² / (4s)² = 1/16 = 0.0625.
                     float extent = area1[i] / (p1[i] * p1[i]);
                     float maxVertDepth = ImageProcessing.ImageProcessing.FindRegionMaxVertDepth(lb.Bitmap.Size, RegionMap, RegionList[i]);
@@ -94,9 +92,8 @@ namespace cs370FinalProject
                         float dist = (float)Math.Sqrt(Math.Pow(extent - px, 2) + Math.Pow(ratio - py, 2));
                         if (dist < MinDist)
                         {
-                            CurrMaxDin = maxVertDepth;
                             MinDist = dist;
-                            SqReg1 = new LockedBitmap(sqLB);
+                            SqReg1 = new LockedBitmap(region);
                         }
                     }
                 }
@@ -148,15 +145,14 @@ namespace cs370FinalProject
                     }
                 }
                 byte[] ppoint1 = lb2.LockBitmap();
-                int i1;
-                for (i1 = 0; i1 < EdgePoints.Count; i1++)
+                for (int i1 = 0; i1 < EdgePoints.Count; i1++)
                 {
-                    ppoint1[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 2] = 255;
-                    ppoint1[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 1] = 0;
-                    ppoint1[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 0] = 0;
-                    ppoint[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 2] = 0;
-                    ppoint[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 1] = 0;
-                    ppoint[((int)EdgePoints[i1].X + (int)EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 0] = 0;
+                    ppoint1[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 2] = 255;
+                    ppoint1[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 1] = 0;
+                    ppoint1[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 0] = 0;
+                    ppoint[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 2] = 0;
+                    ppoint[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 1] = 0;
+                    ppoint[(EdgePoints[i1].X + EdgePoints[i1].Y * lb2.Bitmap.Width) * 3 + 0] = 0;
                 }
                 lb2.UnlockBitmap();
                 EdgePointMap.UnlockBitmap();
@@ -183,36 +179,34 @@ namespace cs370FinalProject
                     areas.Add(ImageProcessing.ImageProcessing.FindRegionArea(CornerRegionMap, CornerRegionList[i]));
                 }
 
-                // Keeps the four largest corner regions. LargNeedReplace always points at the
+                // Keeps the four largest corner regions. SmallestKept always points at the
                 // smallest of the four kept areas, so a larger region replaces it.
-                int[] IndicesOfMin = new int[4];
-                int[] MinAreas = new int[4];
+                int[] KeptRegions = new int[4];
+                int[] KeptAreas = new int[4];
                 PointF[] FourCorners = new PointF[4];
-                int MinArea;
-                int LargNeedReplace = 0;
-                for (MinArea = 0; MinArea < 4; MinArea++)
+                int SmallestKept = 0;
+                for (int slot = 0; slot < 4; slot++)
                 {
                     // -1 marks an empty slot, so the first four regions with any area fill all
                     // slots.
-                    MinAreas[MinArea] = IndicesOfMin[MinArea] = -1;
+                    KeptAreas[slot] = KeptRegions[slot] = -1;
                 }
 
-                int j1;
-                for (j1 = 0; j1 < CornerRegionList.Count; j1++)
+                for (int j1 = 0; j1 < CornerRegionList.Count; j1++)
                 {
                     int CurrArea = ImageProcessing.ImageProcessing.FindRegionArea(CornerRegionMap, CornerRegionList[j1]);
-                    if (CurrArea > MinAreas[LargNeedReplace])
+                    if (CurrArea > KeptAreas[SmallestKept])
                     {
-                        MinAreas[LargNeedReplace] = CurrArea;
-                        IndicesOfMin[LargNeedReplace] = CornerRegionList[j1];
+                        KeptAreas[SmallestKept] = CurrArea;
+                        KeptRegions[SmallestKept] = CornerRegionList[j1];
                         // Corners[j1] matches CornerRegionList[j1] because FindRegions returns
                         // them in the same order.
-                        FourCorners[LargNeedReplace] = Corners[j1];
+                        FourCorners[SmallestKept] = Corners[j1];
                         for (int j2 = 0; j2 < 4; j2++)
                         {
-                            if (MinAreas[LargNeedReplace] > MinAreas[j2])
+                            if (KeptAreas[SmallestKept] > KeptAreas[j2])
                             {
-                                LargNeedReplace = j2;
+                                SmallestKept = j2;
                             }
                         }
                     }
@@ -231,9 +225,7 @@ namespace cs370FinalProject
 
                 if (CornerRegionList.Count < 4)
                 {
-                    string message =
-                        CornerRegionList.Count + " corners found, 4 expected";
-                    throw new System.Exception(message);
+                    throw new Exception(CornerRegionList.Count + " corners found, 4 expected");
                 }
                 // Ordered corners are needed by GeometricalSquare to map the grid onto the square.
                 Corners = ImageProcessing.ImageProcessing.OrderPointsClockwise(Corners);
@@ -255,8 +247,7 @@ namespace cs370FinalProject
                 BarcodeBmp = new LockedBitmap(Square.Grid.Bitmap);
                 // Enlarged by a factor of 10 for display only; BarcodeBmp keeps the original grid
                 // size for decoding.
-                LockedBitmap test = new LockedBitmap(ImageProcessing.ImageProcessing.MakeBigger(BarcodeBmp, 10));
-                return test;
+                return new LockedBitmap(ImageProcessing.ImageProcessing.MakeBigger(BarcodeBmp, 10));
             }
             else
                 return null;
@@ -271,8 +262,7 @@ namespace cs370FinalProject
             if (step >= 5)
             {
                 Barcode FinalBarcode = new Barcode(BarcodeBmp.Bitmap);
-                char[] returnchar = FinalBarcode.ToString().ToCharArray();
-                return new string(returnchar);
+                return FinalBarcode.ToString();
             }
             else
                 return null;
