@@ -147,21 +147,21 @@ namespace ImageProcessing
             // Nothing is rotated when the grid cell at column 9, row 0 is already non-zero.
             if (_processed.GetPixel(9, 0) == 0)
             {
-                int return4x0 = 0;
+                int shift = 0;
 
                 if (_processed.GetPixel(9, 9) > 0)
                 {
-                    return4x0 = 1;
+                    shift = 1;
                 }
                 if (_processed.GetPixel(0, 9) > 0)
                 {
-                    return4x0 = 2;
+                    shift = 2;
                 }
                 // Later tests overwrite earlier ones, so when several corners are non-zero the
                 // last match wins, and the shift becomes 3.
                 if (_processed.GetPixel(0, 0) > 0)
                 {
-                    return4x0 = 3;
+                    shift = 3;
                 }
 
                 //this is being paranoid, but I don't want to modify the points in the array while I'm reading from them.
@@ -172,7 +172,7 @@ namespace ImageProcessing
                 for (int i = 0; i < 4; i++)
                 {
                     // A shift of k moves old point k to index 0; e.g. k = 2 gives order 2,3,0,1.
-                    _points[i] = oldPoints[(i + return4x0) % 4];
+                    _points[i] = oldPoints[(i + shift) % 4];
                 }
             }
 

@@ -85,12 +85,12 @@ namespace ImageProcessing
 		    // 28 units it moves 5 units.
 		    float value = 0.17857143f;
             // The diagonal runs from corner 2 toward corner 0, so adding it moves corner 2 inward.
-            points[2] = (PointF)((Vector)this._points[2] + value * diff1);
-            points[3] = (PointF)((Vector)this._points[3] + value * diff2);
+            points[2] = (Vector)this._points[2] + value * diff1;
+            points[3] = (Vector)this._points[3] + value * diff2;
 
             // Negated, so corner 0 moves toward corner 2, and likewise for corner 1.
-            points[0] = (PointF)((Vector)this._points[0] + value * -diff1);
-            points[1] = (PointF)((Vector)this._points[1] + value * -diff2);
+            points[0] = (Vector)this._points[0] + value * -diff1;
+            points[1] = (Vector)this._points[1] + value * -diff2;
 
             return points;
         }

@@ -28,8 +28,7 @@ namespace ImageProcessing
             double val = 0;
             foreach (float pix in result.Mask)
             {
-                float temp = (float)pix;
-                val += temp;
+                val += pix;
             }
             // The sum is truncated when cast to uint, not rounded.
             this._bitmap.SetPixel(pos.X, pos.Y, (uint)val);
@@ -38,7 +37,7 @@ namespace ImageProcessing
         public ConvolutionMask GenerateMask(Size size)
         {
             // A zero width or height divides by zero, giving infinite weights.
-            float val = 1.0f / (float)(size.Width * size.Height);
+            float val = 1.0f / (size.Width * size.Height);
 
             float[] mask = new float[size.Width * size.Height];
 

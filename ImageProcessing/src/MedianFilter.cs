@@ -31,8 +31,7 @@ namespace ImageProcessing
 
             foreach (float pix in result.Mask)
             {
-                float temp = (float)pix;
-                vals.Add(temp);
+                vals.Add(pix);
             }
 
             vals.Sort();
