@@ -180,12 +180,12 @@ namespace GeometricalGridTestDriver {
 		/// with none in range the index stays 5, so dragging is ignored.
 		/// </summary>
 		private void _MouseDown(Object sender, MouseEventArgs e) {
-			float temp = float.MaxValue;
+			float nearestDistance = float.MaxValue;
 			selectedPointIndex = 5;
 			for(uint i = 0; i < 4; i++) {
 				Vector2 difference = new Vector2(e.Location.X-geoGrid[i].X, e.Location.Y-geoGrid[i].Y);
-				if(difference.Length() < temp && difference.Length() < POINT_RADIUS) {
-					temp = difference.Length();
+				if(difference.Length() < nearestDistance && difference.Length() < POINT_RADIUS) {
+					nearestDistance = difference.Length();
 					selectedPointIndex = i;
 				}
 			}
